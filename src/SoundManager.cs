@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class SoundManager : MonoBehaviour
+{
+    public static bool isSoundOff = false;
+    public static AudioSource bg;
+
+    private void Awake()
+    {
+        // bg is static, so the first instance's child source is kept across scene loads.
+        if (!bg)
+        {
+            bg = transform.GetChild(0).GetComponent<AudioSource>();
+        }
+
+        DontDestroyOnLoad(this);
+    }
+    // Use this for initialization
+    void Start()
+    {
+        Debug.Log("isplaying!:" + bg.isPlaying);
+        // Starting only when stopped keeps the track from restarting on every scene.
+        if (bg.isPlaying == false)
+        {
+            bg.Play();
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+    }
+}
