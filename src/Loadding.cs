@@ -35,7 +35,7 @@ public class Loadding : MonoBehaviour
             }
             else
             {
-                _childUpPos[i] = (Vector3.right * (-((transform.childCount / 2 - i - 1) * _minDistance) + 0.5f * _minDistance));
+                _childUpPos[i] = (Vector3.right * (-((transform.childCount / 2 - i) * _minDistance) + 0.5f * _minDistance));
             }
             _childRects[i].localPosition = _childUpPos[i];
         }
