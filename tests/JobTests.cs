@@ -394,7 +394,7 @@ public class JobTests
         TORBELIO.forgames.ForEach(g => g.sprite = null);
         thumb.SetActive(false);
         thumb.SetActive(true);
-        for (int i = 0; i < 20; i++, Thread.Sleep(5)) Run("frames 1");
+        Until(() => log.ToString().Contains("missing.png"));
         Assert.Same(old, image.sprite);
     }
 

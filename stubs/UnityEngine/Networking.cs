@@ -14,7 +14,6 @@ namespace UnityEngine.Networking
         readonly string url;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         public DownloadHandler downloadHandler = new DownloadHandler();
-        public long responseCode;
         public string error;
         /// <summary>No answer, or no file.</summary>
         public bool isNetworkError;
@@ -34,16 +33,14 @@ namespace UnityEngine.Networking
                 if (uri.IsFile)
                 {
                     downloadHandler.data = File.ReadAllBytes(uri.LocalPath);
-                    responseCode = 200;
                     return;
                 }
                 var request = new HttpRequestMessage(HttpMethod.Get, uri);
                 foreach (var h in headers) request.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 var response = await client.SendAsync(request);
-                responseCode = (long)response.StatusCode;
                 downloadHandler.data = await response.Content.ReadAsByteArrayAsync();
-                isHttpError = responseCode >= 400;
-                if (isHttpError) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                isHttpError = (int)response.StatusCode >= 400;
+                if (isHttpError) error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
             }
             catch (Exception e)
             {
