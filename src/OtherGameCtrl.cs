@@ -90,7 +90,7 @@ public class OtherGameCtrl : MonoBehaviour
                 // The sprite is cached on the shared item, so each thumb is downloaded once.
                 if (TORBELIO.forgames[i].sprite == null)//首次获取-exist
                 {
-                    UnityWebRequest www = UnityWebRequest.Get(TORBELIO.forgames[i].thumb);
+                    using UnityWebRequest www = UnityWebRequest.Get(TORBELIO.forgames[i].thumb);
                     www.SetRequestHeader("Content-Type", "application/x-www-form-urlencoded; charset=UTF-8");
                     yield return www.SendWebRequest();
 
@@ -124,7 +124,11 @@ public class OtherGameCtrl : MonoBehaviour
 
     public void MoreGameClick()
     {
-        // Opens the game picked by the last LoadImage.
+        // Opens the game picked by the last LoadImage, if the list has any.
+        if (TORBELIO.forgames.Count == 0)
+        {
+            return;
+        }
         TORBELIO.navigate(_sceneName, "game-moregames", TORBELIO.forgames[rIdx].id);
     }
 }

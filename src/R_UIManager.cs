@@ -211,10 +211,10 @@ public class R_UIManager : Singleton<R_UIManager>
     {
         GameDateManager.instance.isShowNextAd = true;
         // Integer Random.Range excludes its upper bound, so the fallback picks index 2 to
-        // sceneCount−1.
-        if (PlayerPrefs.GetInt("levellevel", 1) > SceneManager.sceneCount)
+        // sceneCountInBuildSettings−1.
+        if (PlayerPrefs.GetInt("levellevel", 1) >= SceneManager.sceneCountInBuildSettings)
         {
-            SceneManager.LoadScene(Random.Range(2, SceneManager.sceneCount));//场景
+            SceneManager.LoadScene(Random.Range(2, SceneManager.sceneCountInBuildSettings));//场景
         }
         else
         {

@@ -7,10 +7,15 @@ public class SoundManager : MonoBehaviour
 
     private void Awake()
     {
-        // bg is static, so the first instance's child source is kept across scene loads.
+        // bg is static, so the first instance's child source is kept across scene loads, and a
+        // later instance, such as the menu's on a return visit, is destroyed.
         if (!bg)
         {
             bg = transform.GetChild(0).GetComponent<AudioSource>();
+        }
+        else
+        {
+            Destroy(gameObject);
         }
 
         DontDestroyOnLoad(this);

@@ -176,6 +176,15 @@ public class JobTests
         Run("frames 125", "click PlayBtn");
         Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
         Assert.True(GameDateManager.instance.isShowNextAd);
+        PlayerPrefs.SetInt("levellevel", 2);
+        Host.Load(0);
+        Run("frames 1", "click PlayBtn");
+        Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
+        // Past the last build scene, a random level from 2 on.
+        PlayerPrefs.SetInt("levellevel", 4);
+        Host.Load(0);
+        Run("frames 1", "click PlayBtn");
+        Assert.InRange(SceneManager.GetActiveScene().buildIndex, 2, 3);
     }
 
     [Fact]

@@ -283,7 +283,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static int sceneCount => 1;
+        public static int sceneCountInBuildSettings => Host.scenes.Count;
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void LoadScene(int sceneBuildIndex) => Host.next = sceneBuildIndex;
         public static Scene GetActiveScene() => new Scene { buildIndex = Host.scene };

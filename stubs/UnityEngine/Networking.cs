@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly string url;
@@ -24,6 +24,8 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
         public void SetRequestHeader(string name, string value) => headers[name] = value;
         public UnityWebRequestAsyncOperation SendWebRequest() => new UnityWebRequestAsyncOperation { task = Task.Run(Fetch) };
+        /// <summary>Drops the download, as the engine frees its native buffers.</summary>
+        public void Dispose() => downloadHandler = null;
 
         async Task Fetch()
         {
