@@ -16,13 +16,13 @@ public class Loadding : MonoBehaviour
     private int _index;
 
     private Transform[] _childRects;
-    private Vector3[] _childUpPos;
+    private Vector3[] _childRestPos;
 
     // Use this for initialization
     void Start()
     {
         _childRects = new RectTransform[transform.childCount];
-        _childUpPos = new Vector3[transform.childCount];
+        _childRestPos = new Vector3[transform.childCount];
         for (int i = 0; i < transform.childCount; i++)
         {
             _childRects[i] = transform.GetChild(i);
@@ -31,13 +31,13 @@ public class Loadding : MonoBehaviour
             {
                 // An odd count centers the middle dot at 0. For example, 5 dots sit at −97.8,
                 // −48.9, 0, 48.9 and 97.8.
-                _childUpPos[i] = (Vector3.right * (-(transform.childCount / 2 - i) * _minDistance));
+                _childRestPos[i] = (Vector3.right * (-(transform.childCount / 2 - i) * _minDistance));
             }
             else
             {
-                _childUpPos[i] = (Vector3.right * (-((transform.childCount / 2 - i) * _minDistance) + 0.5f * _minDistance));
+                _childRestPos[i] = (Vector3.right * (-((transform.childCount / 2 - i) * _minDistance) + 0.5f * _minDistance));
             }
-            _childRects[i].localPosition = _childUpPos[i];
+            _childRects[i].localPosition = _childRestPos[i];
         }
     }
 
@@ -51,7 +51,7 @@ public class Loadding : MonoBehaviour
         {
             // Snap to rest so the dot doesn't keep a partial lerp offset before moving to the next
             // one.
-            _childRects[_index].localPosition = _childUpPos[_index];
+            _childRects[_index].localPosition = _childRestPos[_index];
             _index++;
 
             if (_index > transform.childCount - 1)
@@ -63,11 +63,11 @@ public class Loadding : MonoBehaviour
         }
         else if (_timer >= _duration)
         {
-            _childRects[_index].localPosition = Vector3.Lerp(_childUpPos[_index] + Vector3.up * _upDistance, _childUpPos[_index], (_timer - _duration) / _duration);
+            _childRects[_index].localPosition = Vector3.Lerp(_childRestPos[_index] + Vector3.up * _upDistance, _childRestPos[_index], (_timer - _duration) / _duration);
         }
         else
         {
-            _childRects[_index].localPosition = Vector3.Lerp(_childUpPos[_index], _childUpPos[_index] + Vector3.up * _upDistance, _timer / _duration);
+            _childRects[_index].localPosition = Vector3.Lerp(_childRestPos[_index], _childRestPos[_index] + Vector3.up * _upDistance, _timer / _duration);
         }
 
     }
