@@ -10,11 +10,11 @@ public class LevelItem : MonoBehaviour
     private int _levelID;
     private Text _thisText;
     private Button _thisBtn;
-    private GameObject StratParent;
+    private GameObject _starParent;
 
     void Awake()
     {
-        StratParent = transform.GetChild(1).gameObject;
+        _starParent = transform.GetChild(1).gameObject;
         _thisText = transform.GetChild(0).GetComponent<Text>();
         _thisBtn = GetComponent<Button>();
         _thisBtn.onClick.AddListener(ThisBtnClick);
@@ -36,7 +36,7 @@ public class LevelItem : MonoBehaviour
         // exceed the number of star children.
         for (int i = 0; i < PlayerPrefs.GetInt(_levelID.ToString()); i++)
         {
-            StratParent.transform.GetChild(i).gameObject.GetComponent<Image>().color = Color.yellow;
+            _starParent.transform.GetChild(i).gameObject.GetComponent<Image>().color = Color.yellow;
         }
 	}
 
@@ -44,10 +44,10 @@ public class LevelItem : MonoBehaviour
     {
         // Flags that an ad is due after this level is picked.
         GameDateManager.instance.isShowNextAd = true;
-        ThisEvent();
+        LoadLevel();
     }
 
-    private void ThisEvent()
+    private void LoadLevel()
     {
         // The level number is used directly as the build index.
         SceneManager.LoadScene(_levelID);//场景
