@@ -12,7 +12,7 @@ public class R_UIManager : Singleton<R_UIManager>
     public Image soundBtn;
     public Sprite soundOff;
     public Sprite soundOn;
-    public static int m_i = 0;
+    public static int maskShownCount = 0;
     public GameObject mask;
     public GameObject PlayBtn;
 
@@ -103,13 +103,13 @@ public class R_UIManager : Singleton<R_UIManager>
 
     private void ShowMenu()
     {
-        // m_i is static, so the 2 s mask plays only on the first menu visit in a session. Later
+        // maskShownCount is static, so the 2 s mask plays only on the first menu visit in a session. Later
         // visits show Play at once.
-        if (m_i == 0)
+        if (maskShownCount == 0)
         {
             mask.SetActive(true);
             PlayBtn.SetActive(false);
-            StartCoroutine(maskmask());
+            StartCoroutine(HideMaskLater());
             foreach (GameObject obj in YinsiBtn)
             {
                 obj.SetActive(false);
@@ -129,10 +129,10 @@ public class R_UIManager : Singleton<R_UIManager>
     }
 
 
-    IEnumerator maskmask()
+    IEnumerator HideMaskLater()
     {
         // Incremented before the wait, so reloading the menu mid-wait won't replay the mask.
-        m_i += 1;
+        maskShownCount += 1;
         yield return new WaitForSeconds(2f);//时间等待代码
         mask.SetActive(false);
         PlayBtn.gameObject.SetActive(true);

@@ -45,7 +45,7 @@ public class JobTests
         foreach (var g in SceneManager.GetActiveScene().GetRootGameObjects()) Object.DestroyImmediate(g);
         Time.timeScale = AudioListener.volume = 1;
         AudioListener.pause = Host.quit = SoundManager.isSoundOff = false;
-        R_UIManager.m_i = 0;
+        R_UIManager.maskShownCount = 0;
         GameDateManager.instance = new GameDateManager();
         AndroidAdapter.instance = ad;
         GameController.startGame = GameController.finishGameLose = false;
