@@ -7,29 +7,29 @@ public class Singleton<T> : MonoBehaviour
         where T : Singleton<T>
 {
     private static T instance;
-    public static T Instance { get { return Singleton<T>.instance; } }
+    public static T Instance { get { return instance; } }
 
     protected virtual void Awake()
     {
         // Destroy takes effect at frame end, so the duplicate's own Awake still runs to
         // completion.
-        if (Singleton<T>.instance != null)
+        if (instance != null)
             Destroy(gameObject);
         else
-            Singleton<T>.instance = (T)this;
+            instance = (T)this;
         Debug.Log("-----:" + gameObject.name);
     }
 
     public static bool IsInitialized
     {
-        get { return Singleton<T>.instance != null; }
+        get { return instance != null; }
     }
 
     protected virtual void Ondestory()
     {
-        if (Singleton<T>.instance == this)
+        if (instance == this)
         {
-            Singleton<T>.instance = null;
+            instance = null;
         }
     }
 }
