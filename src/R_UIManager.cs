@@ -103,8 +103,8 @@ public class R_UIManager : Singleton<R_UIManager>
 
     private void ShowMenu()
     {
-        // maskShownCount is static, so the 2 s mask plays only on the first menu visit in a session. Later
-        // visits show Play at once.
+        // maskShownCount is static, so the 2 s mask plays only on the first menu visit in a session.
+        // Later visits show Play at once.
         if (maskShownCount == 0)
         {
             mask.SetActive(true);
