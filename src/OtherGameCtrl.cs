@@ -17,7 +17,7 @@ public class OtherGameCtrl : MonoBehaviour
     /// <summary>
     /// Static, so all thumbnails share it and show different games until every index has been used.
     /// </summary>
-    private static List<int> ids = new List<int>();
+    private static List<int> usedIndexes = new List<int>();
     private int rIdx;
 
     public int GetRandomIndex()
@@ -26,20 +26,20 @@ public class OtherGameCtrl : MonoBehaviour
         {
             return 0;
         }
-        int id;
-        // This always ends, because ids is cleared as soon as it holds every index, so a free one
-        // remains.
+        int index;
+        // This always ends, because usedIndexes is cleared as soon as it holds every index, so a
+        // free one remains.
         do
         {
             Debug.Log("while___________________________________");
-            id = Random.Range(0, TORBELIO.forgames.Count);
-        } while (ids.Contains(id));
-        ids.Add(id);
-        if (ids.Count == TORBELIO.forgames.Count)
+            index = Random.Range(0, TORBELIO.forgames.Count);
+        } while (usedIndexes.Contains(index));
+        usedIndexes.Add(index);
+        if (usedIndexes.Count == TORBELIO.forgames.Count)
         {
-            ids.Clear();
+            usedIndexes.Clear();
         }
-        return id;
+        return index;
     }
     // Use this for initialization
     void Start()

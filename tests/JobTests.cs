@@ -51,7 +51,7 @@ public class JobTests
         GameController.startGame = GameController.finishGameLose = false;
         PlayerController.jump1 = PlayerController.jump2 = PlayerController.jump3 = PlayerController.shake = false;
         TORBELIO.forgames.Clear();
-        ((List<int>)typeof(OtherGameCtrl).GetField("ids", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ((List<int>)typeof(OtherGameCtrl).GetField("usedIndexes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
     static string State() => $"time {Time.timeScale}, buttons on {Object.FindObjectsOfType<Button>().Count(b => b.enabled)}" +
